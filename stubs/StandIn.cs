@@ -159,7 +159,7 @@ namespace StandIn
                     Handle(Link, Request);
                 }
             }
-            catch (Exception e) when (e is IOException || e is ObjectDisposedException)
+            catch (Exception)
             {
             }
 
