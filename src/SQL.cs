@@ -29,7 +29,7 @@ namespace FilterBot
 
         /// <summary>
         /// A character just asked for with SendCreateCharacter is written by the world manager a
-        /// moment later, so the lookup waits up to five seconds for its row; 0 when there is none.
+        /// moment later, so the lookup waits up to five seconds for its row, and fails without one.
         /// </summary>
         public int GetnCharNoFromsID(string sID)
         {
@@ -41,7 +41,7 @@ namespace FilterBot
                 Thread.Sleep(100);
             }
 
-            return Convert.ToInt32(nCharNo);
+            return (int)nCharNo;
         }
 
         public bool PermissionRowExists(int nCharNo)

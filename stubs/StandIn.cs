@@ -232,6 +232,7 @@ namespace StandIn
                 case (3, 21):
                     Request.PacketReader.ReadByte();
                     string Name = Request.ReadString(16);
+                    Thread.Sleep(500);
                     Query("INSERT INTO tCharacter (sID) VALUES ($1)", Name);
                     Print("manager: create character {0}.", Name);
                     return;
