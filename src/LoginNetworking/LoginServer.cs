@@ -24,16 +24,16 @@ namespace FilterBot.LoginNetworking
         /// </summary>
         public FiestaCrypto Crypto = null;
 
-        public LoginServer(int NUN, string SID, string ST) : base(
+        public LoginServer(int UserNo, string AccountID, string Token) : base(
 
             IPAddress.Parse( Program.Auth.ConfigValues["LoginBindIP"] ),
             Convert.ToInt32( Program.Auth.ConfigValues["LoginConnectPort"]),
             false
             )
         {
-            this.nUserNo = NUN;
-            this.sID = SID;
-            this.sToken = ST;
+            this.nUserNo = UserNo;
+            this.sID = AccountID;
+            this.sToken = Token;
         }
 
         public override void Connected()

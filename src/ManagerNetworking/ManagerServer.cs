@@ -19,16 +19,16 @@ namespace FilterBot.ManagerNetworking
 
         public FiestaCrypto Crypto = null;
 
-        public ManagerServer(int NUN, string SID, string ZK) : base(
+        public ManagerServer(int UserNo, string AccountID, string ZoneKey) : base(
 
             IPAddress.Parse( Program.Auth.ConfigValues["ManagerBindIP"] ),
             Convert.ToInt32( Program.Auth.ConfigValues["ManagerConnectPort"] ),
             false
             )
         {
-            this.nUserNo = NUN;
-            this.sID = SID;
-            this.ZoneKey = ZK;
+            this.nUserNo = UserNo;
+            this.sID = AccountID;
+            this.ZoneKey = ZoneKey;
         }
 
         public void SendPacket(Packet ClientPacket)
