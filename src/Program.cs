@@ -45,7 +45,7 @@ namespace FilterBot
 
             LocalClient = new LocalClient();
 
-            foreach (string Account in Auth.ConfigValues.Where(Key => Key.Key.StartsWith("BotAccount")).Select(Key => Key.Value))
+            foreach (string Account in Auth.ConfigValues.Where(Setting => Setting.Key.StartsWith("BotAccount")).Select(Setting => Setting.Value))
             {
                 string[] Fields = Account.Split(',');
                 new LoginServer(Convert.ToInt32(Fields[0]), Fields[1], Fields[2]);

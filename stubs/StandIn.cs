@@ -185,7 +185,7 @@ namespace StandIn
                     break;
                 case (3, 5):
                     string nUserNo = Request.PacketReader.ReadInt32().ToString();
-                    Link.sID = Auth.ConfigValues.Where(Key => Key.Key.StartsWith("BotAccount")).Select(Key => Key.Value.Split(',')).First(Account => Account[0] == nUserNo)[1];
+                    Link.sID = Auth.ConfigValues.Where(Setting => Setting.Key.StartsWith("BotAccount")).Select(Setting => Setting.Value.Split(',')).First(Account => Account[0] == nUserNo)[1];
                     Print("login: token of {0} ({1}): {2}.", Link.sID, nUserNo, Request.ReadString(32));
                     return;
                 case (3, 6):

@@ -33,7 +33,7 @@ namespace FilterBot.ManagerHandlers
 
             // The world name comes from the config key whose BindPort value equals the received
             // port, with "Zone" and "BindPort" removed. For example, "Zone3BindPort" gives "3".
-            string WorldName = Program.Auth.ConfigValues.Where(IsConnect => IsConnect.Key.Contains("BindPort")).Where(ZP => Convert.ToUInt16(ZP.Value) == ZonePort).FirstOrDefault().Key.Replace("Zone", "").Replace("BindPort", "");
+            string WorldName = Program.Auth.ConfigValues.Where(Setting => Setting.Key.Contains("BindPort")).Where(Setting => Convert.ToUInt16(Setting.Value) == ZonePort).FirstOrDefault().Key.Replace("Zone", "").Replace("BindPort", "");
 
             ZoneServer Zone = new ZoneServer(WorldName, ServerSocket);
             ServerSocket.Zone = Zone;
