@@ -32,9 +32,9 @@ namespace FilterBot.LoginHandlers
             // The group number is read only to move past it. The second byte is sent back as the
             // world choice.
             byte GroupNumber = ServerPacket.PacketReader.ReadByte();
-            byte WorldList = ServerPacket.PacketReader.ReadByte();
+            byte World = ServerPacket.PacketReader.ReadByte();
 
-            GlobalPacket.SendSelectWorld(ServerSocket, WorldList);
+            GlobalPacket.SendSelectWorld(ServerSocket, World);
         }
 
         [LoginPacketHandler(3, 12)]
