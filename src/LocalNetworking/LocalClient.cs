@@ -42,8 +42,7 @@ namespace FilterBot.LocalNetworking
                     {
                         System.Reflection.MethodInfo Handler = Program.LocalHandlers.GetHandler(ServerPacket.Header, ServerPacket.Type);
 
-                        System.Action Action = Program.LocalHandlers.GetAction(Handler, new object[] { this, ServerPacket });
-                        Action.Invoke();
+                        Program.LocalHandlers.GetAction(Handler, new object[] { this, ServerPacket }).Invoke();
                     }
                     catch
                     {

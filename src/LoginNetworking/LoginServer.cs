@@ -67,8 +67,7 @@ namespace FilterBot.LoginNetworking
                     {
                         System.Reflection.MethodInfo Handler = Program.LoginHandlers.GetHandler(ServerPacket.Header, ServerPacket.Type);
 
-                        System.Action Action = Program.LoginHandlers.GetAction(Handler, new object[] { this, ServerPacket });
-                        Action.Invoke();
+                        Program.LoginHandlers.GetAction(Handler, new object[] { this, ServerPacket }).Invoke();
                     }
                     catch (Exception e)
                     {

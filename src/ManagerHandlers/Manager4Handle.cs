@@ -35,8 +35,7 @@ namespace FilterBot.ManagerHandlers
             // port, with "Zone" and "BindPort" removed. For example, "Zone3BindPort" gives "3".
             string WorldName = Program.Auth.ConfigValues.Where(Setting => Setting.Key.Contains("BindPort")).Where(Setting => Convert.ToUInt16(Setting.Value) == ZonePort).FirstOrDefault().Key.Replace("Zone", "").Replace("BindPort", "");
 
-            ZoneServer Zone = new ZoneServer(WorldName, ServerSocket);
-            ServerSocket.Zone = Zone;
+            ServerSocket.Zone = new ZoneServer(WorldName, ServerSocket);
         }
     }
 }

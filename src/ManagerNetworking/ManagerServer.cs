@@ -54,8 +54,7 @@ namespace FilterBot.ManagerNetworking
                     {
                         System.Reflection.MethodInfo Handler = Program.ManagerHandlers.GetHandler(ServerPacket.Header, ServerPacket.Type);
 
-                        System.Action Action = Program.ManagerHandlers.GetAction(Handler, new object[] { this, ServerPacket });
-                        Action.Invoke();
+                        Program.ManagerHandlers.GetAction(Handler, new object[] { this, ServerPacket }).Invoke();
                     }
                     catch (Exception e)
                     {
